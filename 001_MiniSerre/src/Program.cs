@@ -45,8 +45,8 @@ namespace MiniSerre
             pinRes.SetDriveMode(GpioPinDriveMode.Output);
             pinRes.Write(GpioPinValue.Low);
 
-            var elcd162 = new ELCD162("GHIElectronics.TinyCLR.NativeApis.STM32F4.UartController\\0", baudRate: 19200,
-                dataBits: 8, parity: UartParity.None, stopBits: UartStopBitCount.One, handshaking: UartHandshake.None);
+            var elcd162 = new ELCD162("GHIElectronics.TinyCLR.NativeApis.STM32F4.UartController\\0", Baudrate: 19200,
+                Bits: 8, Parity: UartParity.None, StopBits: UartStopBitCount.One, Handshake: UartHandshake.None);
 
             // The duty cycle is set to zero before Start so the motor starts stopped.
             pwmCh.SetActiveDutyCyclePercentage(0.00);
