@@ -23,12 +23,11 @@ namespace MiniSerre.Tests
             start.Environment["ADC5"] = "2048";
             var lines = new List<string>();
             using var program = Process.Start(start);
-            var until = DateTime.Now.AddSeconds(30);
             // The fourth drawing is the last one expected: the last reading then repeats.
             while (lines.Count(l => l == "UART CVit=50%") < 4)
             {
                 var read = program.StandardOutput.ReadLineAsync();
-                if (!read.Wait(until - DateTime.Now) || read.Result == null)
+                if (!read.Wait(TimeSpan.FromSeconds(10)) || read.Result == null)
                     break;
                 lines.Add(read.Result);
             }
