@@ -7,8 +7,8 @@ using Xunit;
 
 namespace MiniSerre.Tests
 {
-    // Runs the built program as a user would, on the stand-in board: channel 4 crosses 80 % (4070/4069)
-    // and 70 % (3685/3684) and holds 4070 twice; channel 5 reads 2048.
+    // Runs the built program as a user would, on the stand-in board: the humidity on channel 5 crosses
+    // 80 % (4070/4069) and 70 % (3685/3684) and holds 4070 twice; the light on channel 4 reads 2000.
     public class ProgramTests
     {
         private static readonly Lazy<List<string>> _output = new Lazy<List<string>>(Run);
@@ -19,12 +19,12 @@ namespace MiniSerre.Tests
             {
                 RedirectStandardOutput = true
             };
-            start.Environment["ADC4"] = "4070,4070,4069,3685,3684";
-            start.Environment["ADC5"] = "2048";
+            start.Environment["ADC4"] = "2000";
+            start.Environment["ADC5"] = "4070,4070,4069,3685,3684";
             var lines = new List<string>();
             using var program = Process.Start(start);
             // The fourth drawing is the last one expected: the last reading then repeats.
-            while (lines.Count(l => l == "UART CVit=50%") < 4)
+            while (lines.Count(l => l.StartsWith("UART CVit=")) < 4)
             {
                 var read = program.StandardOutput.ReadLineAsync();
                 if (!read.Wait(TimeSpan.FromSeconds(10)) || read.Result == null)
@@ -59,17 +59,21 @@ namespace MiniSerre.Tests
         [Fact]
         public void MotorRunsAbove70PercentAtTheChannel5Fraction()
         {
-            Assert.Equal(new[] { "PWM 1 duty 0.5001221001221001", "UART Hum=80%", "UART Hum=80%", "UART Hum=70%", "PWM 1 duty 0", "UART Hum=70%" },
+            Assert.Equal(new[]
+            {
+                "PWM 1 duty 0.9938949938949939", "UART Hum=80%", "PWM 1 duty 0.9936507936507937", "UART Hum=80%",
+                "PWM 1 duty 0.8998778998778999", "UART Hum=70%", "PWM 1 duty 0", "UART Hum=70%"
+            },
                 Trace("PWM"));
         }
 
         [Fact]
         public void DisplayIsRedrawnOnlyWhenAReadingChanges()
         {
-            var drawn = new[] { "80", "80", "70", "70" }.SelectMany(hum => new[]
+            var drawn = new[] { ("80", "99"), ("80", "99"), ("70", "90"), ("70", "90") }.SelectMany(value => new[]
             {
-                "UART <A3><01>", "UART <A2>", "UART Hum=" + hum + "%", "UART <00>",
-                "UART <A1>", "UART <00><01>", "UART <A2>", "UART CVit=50%", "UART <00>"
+                "UART <A3><01>", "UART <A2>", "UART Hum=" + value.Item1 + "%", "UART <00>",
+                "UART <A1>", "UART <00><01>", "UART <A2>", "UART CVit=" + value.Item2 + "%", "UART <00>"
             });
             Assert.Equal(drawn.SkipLast(1), _output.Value.Skip(8).Where(l => l.StartsWith("UART")));
         }

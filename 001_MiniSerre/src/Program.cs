@@ -61,10 +61,10 @@ namespace MiniSerre
                 lum = aChLum.ReadValue();
                 humi = aChHumi.ReadValue();
 
-                // The relative humidity comes from the channel 4 reading: 0.026 × 2000 − 25.8 =
+                // The relative humidity comes from the channel 5 reading: 0.026 × 2000 − 25.8 =
                 // 26.2 %. The output turns on from 4070 upward (80.02 %) and the motor from 3685
                 // upward (70.01 %).
-                humirel = (0.0260 * lum) - 25.8; // Calcul simplifié sans compensation thermique
+                humirel = (0.0260 * humi) - 25.8; // Calcul simplifié sans compensation thermique
 
                 // This gives a fraction from 0 to 1 of full scale. The duty-cycle call takes that
                 // fraction, and the display shows it multiplied by 100.
